@@ -1268,11 +1268,20 @@ namespace ViewJPK
                     string result2 = Clipboard.GetData(DataFormats.UnicodeText).ToString().Replace("\t", ";");
                     Clipboard.Clear();
 
-                    StreamWriter SW = new StreamWriter(filename);
-                    SW.WriteLine(result2);
-                    SW.Close();
+                    try
+                    {
+                        // The using block closes the file even when the write fails.
+                        using (StreamWriter SW = new StreamWriter(filename))
+                        {
+                            SW.WriteLine(result2);
+                        }
 
-                    MessageMy("Dane skopiowane do pliku: " + filename, "Komunikat");
+                        MessageMy("Dane skopiowane do pliku: " + filename, "Komunikat");
+                    }
+                    catch (Exception ex)
+                    {
+                        MessageBox.Show(ex.Message, "Błąd zapisu pliku.", MessageBoxButton.OK, MessageBoxImage.Error);
+                    }
                 }
             }
         }
