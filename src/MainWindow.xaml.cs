@@ -897,7 +897,7 @@ namespace ViewJPK
             oDataTable.Columns.Add("ObrotyMa", Type.GetType("System.Decimal"));
             oDataTable.Columns.Add("ObrotyWinienNarast", Type.GetType("System.Decimal"));
             oDataTable.Columns.Add("ObrotyMaNarast", Type.GetType("System.Decimal"));
-            oDataTable.Columns.Add("SaldoWinien", Type.GetType("System.String"));
+            oDataTable.Columns.Add("SaldoWinien", Type.GetType("System.Decimal"));
             oDataTable.Columns.Add("SaldoMa", Type.GetType("System.Decimal"));
             oDataSet.Tables.Add(oDataTable);
             oDataSet.Tables[8].TableName = "JPK_KR_ZOiS_1";
