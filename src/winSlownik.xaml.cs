@@ -14,8 +14,8 @@ namespace ViewJPK
     public partial class winSlownik : Window
     {
         /// <summary>
-        /// Base folder only; LoadXMLSlownik appends "\ViewJPK" to this field in place, so it must
-        /// run once per window instance or the path nests twice.
+        /// Base folder only; LoadXMLSlownik appends "\ViewJPK" to this field in place, so before
+        /// a second run the field must be set back to the base folder, as btnImport_Click does.
         /// </summary>
         private string pathSlownikJPK = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\VelriRel";
         private string fileSlownikJPK;
@@ -194,10 +194,9 @@ namespace ViewJPK
         }
 
         /// <summary>
-        /// Overwrites the local dictionary file with the chosen one. The dataset is not reloaded
-        /// here, so the grid keeps its old rows, and an add or edit in this window writes those
-        /// rows back over the imported file. The imported file also goes through the version check
-        /// on the next load.
+        /// Overwrites the local dictionary file with the chosen one and reloads the dataset from
+        /// it, so the grid and any later add or edit work on the imported rows. The reload also
+        /// runs the version check on the imported file.
         /// </summary>
         private void btnImport_Click(object sender, RoutedEventArgs e)
         {
@@ -216,6 +215,12 @@ namespace ViewJPK
                 if (File.Exists(dlg.FileName))
                 {
                     File.Copy(dlg.FileName, this.fileSlownikJPK, true);
+
+                    this.pathSlownikJPK = Path.GetDirectoryName(this.pathSlownikJPK);
+                    this.dsSlownikJPK.Reset();
+                    LoadXMLSlownik();
+                    // The new view starts unfiltered, so the text in the filter box is applied again.
+                    tbxFiltr_TextChanged(this.tbxFiltr, null);
 
                     this.MessageMy("Plik " + dlg.FileName + " został zaimportowany.", "Komunikat");
                 }
