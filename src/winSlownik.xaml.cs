@@ -101,9 +101,9 @@ namespace ViewJPK
         {
             // With no SelectedValuePath, SelectedValue is the selected item itself, here a
             // DataRowView. It is null when nothing is selected.
-            DataRowView foo = this.dgSlownik.SelectedValue as DataRowView;
+            DataRowView zaznaczony = this.dgSlownik.SelectedValue as DataRowView;
             // The cast throws if the selected row holds DBNull in Tablica.
-            string tablica = foo != null ? (string)foo.Row["Tablica"] : "";
+            string tablica = zaznaczony != null ? (string)zaznaczony.Row["Tablica"] : "";
 
             winSlownikPozycja win = new winSlownikPozycja(this.dsSlownikJPK.Tables[1].NewRow(), "Add", tablica);
             win.Owner = this;
@@ -133,11 +133,11 @@ namespace ViewJPK
             {
                 // The dialog edits this live row directly. Only its save button writes to it, so a
                 // cancel leaves the row as it was.
-                DataRow foo = ((DataRowView)this.dgSlownik.SelectedValue).Row;
+                DataRow wiersz = ((DataRowView)this.dgSlownik.SelectedValue).Row;
 
                 // The tablica argument is ignored in "Upd" mode, because the dialog reads all
                 // three fields from the row.
-                winSlownikPozycja win = new winSlownikPozycja(foo, "Upd", "");
+                winSlownikPozycja win = new winSlownikPozycja(wiersz, "Upd", "");
                 win.Owner = this;
 
                 win.WindowStartupLocation = WindowStartupLocation.CenterOwner;
@@ -260,15 +260,15 @@ namespace ViewJPK
         {
             DataRow foo;
 
-            DataTable foo1 = new DataTable();
-            foo1.Columns.Add("NazwaSlownika", Type.GetType("System.String"));
+            DataTable dtOpis = new DataTable();
+            dtOpis.Columns.Add("NazwaSlownika", Type.GetType("System.String"));
             // The version column must stay Int16, because SprawdzWersjeSlownika unboxes it as
             // short.
-            foo1.Columns.Add("WersjaSlownika", Type.GetType("System.Int16"));
-            foo1.Columns.Add("DataUtworzenia", Type.GetType("System.DateTime"));
-            foo1.Columns.Add("Copyright", Type.GetType("System.String"));
+            dtOpis.Columns.Add("WersjaSlownika", Type.GetType("System.Int16"));
+            dtOpis.Columns.Add("DataUtworzenia", Type.GetType("System.DateTime"));
+            dtOpis.Columns.Add("Copyright", Type.GetType("System.String"));
 
-            this.dsSlownikJPK.Tables.Add(foo1);
+            this.dsSlownikJPK.Tables.Add(dtOpis);
             this.dsSlownikJPK.Tables[0].TableName = "Opis";
 
           
@@ -287,12 +287,12 @@ namespace ViewJPK
 
 
 
-            DataTable foo2 = new DataTable();
-            foo2.Columns.Add("Skrot", Type.GetType("System.String"));
-            foo2.Columns.Add("Tablica", Type.GetType("System.String"));
-            foo2.Columns.Add("Opis", Type.GetType("System.String"));
+            DataTable dtSkrotyJPK = new DataTable();
+            dtSkrotyJPK.Columns.Add("Skrot", Type.GetType("System.String"));
+            dtSkrotyJPK.Columns.Add("Tablica", Type.GetType("System.String"));
+            dtSkrotyJPK.Columns.Add("Opis", Type.GetType("System.String"));
 
-            this.dsSlownikJPK.Tables.Add(foo2);
+            this.dsSlownikJPK.Tables.Add(dtSkrotyJPK);
             this.dsSlownikJPK.Tables[1].TableName = "SkrotyJPK";
             this.dsSlownikJPK.Tables[1].DefaultView.Sort = "Skrot";
 
