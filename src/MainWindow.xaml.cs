@@ -192,10 +192,8 @@ namespace ViewJPK
                     if (oXDocument.Descendants(nameGrup).Any())
                     {
                         IEnumerable<XElement> wiersze = oXDocument.Descendants(nameGrup);
-                        int count = 0;
                         foreach (var wiersz in wiersze)
                         {
-                            count++;
                             row = oDataSet.Tables[nameTable].NewRow();
 
                             // Descendants includes nested elements too. Every element name under a
@@ -239,10 +237,8 @@ namespace ViewJPK
                     if (oXDocument.Descendants(nameUpGrup).Elements(nameGrup).Any())
                     {
                         IEnumerable<XElement> wiersze = oXDocument.Descendants(nameUpGrup).Elements(nameGrup);
-                        int count = 0;
                         foreach (var wiersz in wiersze)
                         {
-                            count++;
                             row = oDataSet.Tables[nameTable].NewRow();
 
                             foreach (var kolumna in wiersz.Descendants())
@@ -1135,15 +1131,13 @@ namespace ViewJPK
 
         private void btnUsunPusteKolumny_Click(object sender, RoutedEventArgs e)
         {
-            TabItem selectedTab = tabJPK.SelectedItem as TabItem;
             // In a WPF TabControl, normally only the selected tab's content is in the visual tree,
             // so this loop handles the grids on the current tab.
             foreach (DataGrid dataGrid in FindChildren<DataGrid>(tabJPK))
             {
-                DataSet ds = new DataSet();
                 // Works on a copy, so oDataSet keeps every column and the original table is not
                 // altered.
-                ds = oDataSet.Copy();
+                DataSet ds = oDataSet.Copy();
                 int count = 0;
 
                 // Runs from the last column to the first so RemoveAt(i) does not shift columns not
@@ -1199,7 +1193,7 @@ namespace ViewJPK
                 }
                 else
                 {
-                    list.Add((T)child);
+                    list.Add(tChild);
                 }
             }
             return list;
@@ -1207,7 +1201,6 @@ namespace ViewJPK
 
         private void btnZaznaczWszysko_Click(object sender, RoutedEventArgs e)
         {
-            TabItem selectedTab = tabJPK.SelectedItem as System.Windows.Controls.TabItem;
             foreach (DataGrid dataGrid in FindChildren<DataGrid>(tabJPK))
             {
                 dataGrid.SelectAllCells();
@@ -1216,7 +1209,6 @@ namespace ViewJPK
 
         private void btnKopiuj_Click(object sender, RoutedEventArgs e)
         {
-            TabItem selectedTab = tabJPK.SelectedItem as System.Windows.Controls.TabItem;
             foreach (DataGrid dataGrid in FindChildren<DataGrid>(tabJPK))
             {
 
@@ -1240,7 +1232,6 @@ namespace ViewJPK
         private void btnExportCSV_Click(object sender, RoutedEventArgs e)
         {
             
-            TabItem selectedTab = tabJPK.SelectedItem as System.Windows.Controls.TabItem;
             foreach (DataGrid dataGrid in FindChildren<DataGrid>(tabJPK))
             {
                 // The first grid with no selection stops the whole export.
@@ -1311,14 +1302,12 @@ namespace ViewJPK
 
         private bool MessageMy(string sTresc, string sNaglowek)
         {
-            bool rezult = true;
             winKominikat win = new winKominikat(sTresc, sNaglowek);
             win.Topmost = true;
             win.Owner = this;
-            win.Owner = this;
             win.WindowStartupLocation = WindowStartupLocation.CenterOwner;
             win.ShowDialog();
-            return rezult;
+            return true;
         }
 
         private void btnAbout_Click(object sender, RoutedEventArgs e)

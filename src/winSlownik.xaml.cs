@@ -490,17 +490,14 @@ namespace ViewJPK
         /// </summary>
         private bool MessageMy(string sTresc, string sNaglowek)
         {
-            bool bRet = true;
             winKominikat win = new winKominikat(sTresc, sNaglowek);
             win.Topmost = true;
-
-            win.Owner = this;
 
             win.Owner = this;
             win.WindowStartupLocation = WindowStartupLocation.CenterOwner;
             win.ShowDialog();
 
-            return bRet;
+            return true;
         }
     }
 }
