@@ -1256,7 +1256,7 @@ namespace ViewJPK
                     // tab-separated text, tabs become semicolons, and then the clipboard is
                     // cleared, which replaces whatever it held before.
                     ApplicationCommands.Copy.Execute(null, dataGrid);
-                    string result2 = Clipboard.GetData(DataFormats.UnicodeText).ToString().Replace("\t", ";");
+                    string daneCSV = Clipboard.GetData(DataFormats.UnicodeText).ToString().Replace("\t", ";");
                     Clipboard.Clear();
 
                     try
@@ -1264,7 +1264,7 @@ namespace ViewJPK
                         // The using block closes the file even when the write fails.
                         using (StreamWriter SW = new StreamWriter(filename))
                         {
-                            SW.WriteLine(result2);
+                            SW.WriteLine(daneCSV);
                         }
 
                         MessageMy("Dane skopiowane do pliku: " + filename, "Komunikat");
