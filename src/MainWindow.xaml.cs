@@ -434,7 +434,7 @@ namespace ViewJPK
                 {
                     row = oDataSet.Tables["Ctrl"].NewRow();
                     row["Field"] = d.Name;
-                    row["Value"] = d.Value.ToString().Replace(".", ",");
+                    row["Value"] = d.Value.Replace(".", ",");
                     oDataSet.Tables["Ctrl"].Rows.Add(row);
                 }
             }
@@ -449,7 +449,7 @@ namespace ViewJPK
                 {
                     row = oDataSet.Tables["Ctrl"].NewRow();
                     row["Field"] = d.Name;
-                    row["Value"] = d.Value.ToString().Replace(".", ",");
+                    row["Value"] = d.Value.Replace(".", ",");
                     oDataSet.Tables["Ctrl"].Rows.Add(row);
                 }
             }
@@ -469,7 +469,7 @@ namespace ViewJPK
                 {
                     row = oDataSet.Tables["Ctrl"].NewRow();
                     row["Field"] = d.Name;
-                    row["Value"] = d.Value.ToString().Replace(".", ",");
+                    row["Value"] = d.Value.Replace(".", ",");
                     oDataSet.Tables["Ctrl"].Rows.Add(row);
                 }
             }
@@ -481,7 +481,7 @@ namespace ViewJPK
                 {
                     row = oDataSet.Tables["Ctrl"].NewRow();
                     row["Field"] = d.Name;
-                    row["Value"] = d.Value.ToString().Replace(".", ",");
+                    row["Value"] = d.Value.Replace(".", ",");
                     oDataSet.Tables["Ctrl"].Rows.Add(row);
                 }
             }
@@ -497,7 +497,7 @@ namespace ViewJPK
                 {
                     row = oDataSet.Tables["Ctrl"].NewRow();
                     row["Field"] = d.Name;
-                    row["Value"] = d.Value.ToString().Replace(".", ",");
+                    row["Value"] = d.Value.Replace(".", ",");
                     oDataSet.Tables["Ctrl"].Rows.Add(row);
                 }
             }
@@ -513,7 +513,7 @@ namespace ViewJPK
                 {
                     row = oDataSet.Tables["Ctrl"].NewRow();
                     row["Field"] = d.Name;
-                    row["Value"] = d.Value.ToString().Replace(".", ",");
+                    row["Value"] = d.Value.Replace(".", ",");
                     oDataSet.Tables["Ctrl"].Rows.Add(row);
                 }
             }
@@ -525,7 +525,7 @@ namespace ViewJPK
                 {
                     row = oDataSet.Tables["Ctrl"].NewRow();
                     row["Field"] = d.Name;
-                    row["Value"] = d.Value.ToString().Replace(".", ",");
+                    row["Value"] = d.Value.Replace(".", ",");
                     oDataSet.Tables["Ctrl"].Rows.Add(row);
                 }
             }
@@ -541,7 +541,7 @@ namespace ViewJPK
                 {
                     row = oDataSet.Tables["Ctrl"].NewRow();
                     row["Field"] = d.Name;
-                    row["Value"] = d.Value.ToString().Replace(".", ",");
+                    row["Value"] = d.Value.Replace(".", ",");
                     oDataSet.Tables["Ctrl"].Rows.Add(row);
                 }
             }
@@ -553,7 +553,7 @@ namespace ViewJPK
                 {
                     row = oDataSet.Tables["Ctrl"].NewRow();
                     row["Field"] = d.Name;
-                    row["Value"] = d.Value.ToString().Replace(".", ",");
+                    row["Value"] = d.Value.Replace(".", ",");
                     oDataSet.Tables["Ctrl"].Rows.Add(row);
                 }
             }
@@ -565,7 +565,7 @@ namespace ViewJPK
                 {
                     row = oDataSet.Tables["Ctrl"].NewRow();
                     row["Field"] = d.Name;
-                    row["Value"] = d.Value.ToString().Replace(".", ",");
+                    row["Value"] = d.Value.Replace(".", ",");
                     oDataSet.Tables["Ctrl"].Rows.Add(row);
                 }
             }
@@ -577,7 +577,7 @@ namespace ViewJPK
                 {
                     row = oDataSet.Tables["Ctrl"].NewRow();
                     row["Field"] = d.Name;
-                    row["Value"] = d.Value.ToString().Replace(".", ",");
+                    row["Value"] = d.Value.Replace(".", ",");
                     oDataSet.Tables["Ctrl"].Rows.Add(row);
                 }
             }
@@ -593,7 +593,7 @@ namespace ViewJPK
                 {
                     row = oDataSet.Tables["Ctrl"].NewRow();
                     row["Field"] = d.Name;
-                    row["Value"] = d.Value.ToString().Replace(".", ",");
+                    row["Value"] = d.Value.Replace(".", ",");
                     oDataSet.Tables["Ctrl"].Rows.Add(row);
                 }
             }
@@ -605,7 +605,7 @@ namespace ViewJPK
                 {
                     row = oDataSet.Tables["Ctrl"].NewRow();
                     row["Field"] = d.Name;
-                    row["Value"] = d.Value.ToString().Replace(".", ",");
+                    row["Value"] = d.Value.Replace(".", ",");
                     oDataSet.Tables["Ctrl"].Rows.Add(row);
                 }
             }
